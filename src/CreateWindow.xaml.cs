@@ -68,7 +68,7 @@ namespace CyroNex
         public int[] mAudioChannelApplyStatus;
 
         private DateTime click_Started;
-        private MainWindow mMainWindow;
+        public MainWindow mMainWindow;
 
         public PresetSaveWindow mPresetSaveWindow = new PresetSaveWindow();
         public VolumeInfoWindow mVolumeInfoWindow = new VolumeInfoWindow();

@@ -18,7 +18,7 @@ namespace CyroNex
             InitControls();
         }
 
-        MainWindow mMainWindow;
+        public MainWindow mMainWindow;
 
         public string[] mInternalEdidList = null;
 

@@ -13,7 +13,7 @@ namespace CyroNex
     /// </summary>
     public partial class InfoWindow : UserControl
     {
-        MainWindow mMainWindow = null;
+        public MainWindow mMainWindow = null;
 
         public Int32 mFanTrayStatus;
         public Int32 mPowerStatus1;

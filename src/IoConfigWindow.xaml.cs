@@ -11,7 +11,7 @@ namespace CyroNex
     /// </summary>
     public partial class IoConfigWindow : UserControl
     {
-        private MainWindow mMainWindow;
+        public MainWindow mMainWindow;
 
         // Scaler Timing
         public int mScalerOutMaxPage;

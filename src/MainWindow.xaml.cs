@@ -452,6 +452,13 @@ namespace CyroNex
                 mMainTabButtons[index].Click += new RoutedEventHandler(MainTabButton_Click);
             }
 
+            mCreateWindowControl.mMainWindow = this;
+            mPresetWindowControl.mMainWindow = this;
+            mEdidWindowConrol.mMainWindow = this;
+            mSettingsWindowControl.mMainWindow = this;
+            mInfoWindowControl.mMainWindow = this;
+            mIoConfigControl.mMainWindow = this;
+
             string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
             mStrManagerSettingXmlPath = baseDirectory + "ManagerSetting.xml";
             mManagerSettingXmlDoc = new XmlDocument();
@@ -1385,6 +1392,7 @@ namespace CyroNex
             TabItem item = new TabItem();
             item.Header = header;
             item.Content = content;
+            item.Visibility = Visibility.Collapsed;
             MainTab.Items.Add(item);
         }
 

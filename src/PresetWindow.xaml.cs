@@ -51,7 +51,7 @@ namespace CyroNex
             public string Name { get; set; }
         }
 
-        private MainWindow mMainWindow;
+        public MainWindow mMainWindow;
 
         public Button[] mInputButton = new Button[10];
         public Button[] mOutputButton = new Button[10];

@@ -16,7 +16,7 @@ namespace CyroNex
     public partial class SettingsWindow : UserControl
     {
         //메인윈도우 핸들
-        private MainWindow mMainWindow = null;
+        public MainWindow mMainWindow = null;
         
         //RS232 Baudrate
         public int mBaudrate;
