@@ -131,7 +131,6 @@ namespace CyroNex
 
             mbSetAllMode = false;
 
-            mUseApply = 0; //0: Not use, 1:Use
             mApplyVideoFlag = false;
             mApplyAudioFlag = false;
 
@@ -163,11 +162,13 @@ namespace CyroNex
                 strTemp = "Edit_InputNameTextBox";
                 strTemp += (i + 1).ToString();
                 mInputName_Edit[i] = (TextBox)this.FindName(strTemp);
+                mInputName_Edit[i].LostFocus -= Edit_InputNameTextBox_LostFocus;
                 mInputName_Edit[i].LostFocus += Edit_InputNameTextBox_LostFocus;
 
                 strTemp = "Edit_OutputNameTextBox";
                 strTemp += (i + 1).ToString();
                 mOutputName_Edit[i] = (TextBox)this.FindName(strTemp);
+                mOutputName_Edit[i].LostFocus -= Edit_OutputNameTextBox_LostFocus;
                 mOutputName_Edit[i].LostFocus += Edit_OutputNameTextBox_LostFocus;
 
                 strTemp = "Edit_InputGrid";
@@ -214,6 +215,7 @@ namespace CyroNex
                 strTemp = "SetAllRect";
                 strTemp += (i + 1).ToString();
                 mSetAllRectangle[i] = (Rectangle)this.FindName(strTemp);
+                mSetAllRectangle[i].MouseUp -= SetAllRect_MouseUp;
                 mSetAllRectangle[i].MouseUp += SetAllRect_MouseUp;
                 mSetAllRectangle[i].Visibility = Visibility.Collapsed;
 
@@ -234,6 +236,7 @@ namespace CyroNex
                     strLabel += (i + 1).ToString();
                     mMapButton[j, i].Content = strLabel;
                     mMapButton[j, i].Background = mBrNonSelected;
+                    mMapButton[j, i].Click -= MapButton_Click;
                     mMapButton[j, i].Click += MapButton_Click;
                 }
             }

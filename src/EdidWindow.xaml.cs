@@ -369,6 +369,7 @@ namespace CyroNex
                 mInternalInputButton[count] = (Button)this.FindName(strTemp);
                 mInternalInputButton[count].Background = mBrNonSelected;
                 mInternalInputButton[count].Content = (count + 1).ToString();
+                mInternalInputButton[count].Click -= Internal_InputButton_Click;
                 mInternalInputButton[count].Click += Internal_InputButton_Click;
 
                 strTemp = "External_OutputButton";
@@ -376,6 +377,7 @@ namespace CyroNex
                 mExternalOutputButton[count] = (Button)this.FindName(strTemp);
                 mExternalOutputButton[count].Background = mBrNonSelected;
                 mExternalOutputButton[count].Content = (count + 1).ToString();
+                mExternalOutputButton[count].Click -= External_OutputButton_Click;
                 mExternalOutputButton[count].Click += External_OutputButton_Click;
 
                 strTemp = "External_InputButton";
@@ -383,6 +385,7 @@ namespace CyroNex
                 mExternalInputButton[count] = (Button)this.FindName(strTemp);
                 mExternalInputButton[count].Background = mBrNonSelected;
                 mExternalInputButton[count].Content = (count + 1).ToString();
+                mExternalInputButton[count].Click -= External_InputButton_Click;
                 mExternalInputButton[count].Click += External_InputButton_Click;
             }
         }

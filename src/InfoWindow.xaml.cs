@@ -334,6 +334,7 @@ namespace CyroNex
                 mInputButton[i] = (Button)this.FindName(strName);
                 mInputButton[i].Background = mBrNonSelected;
                 mInputButton[i].Content = (i + 1).ToString();
+                mInputButton[i].Click -= new RoutedEventHandler(InputButton_Click);
                 mInputButton[i].Click+= new RoutedEventHandler(InputButton_Click);
 
                 strName = "OutputButton";
@@ -341,6 +342,7 @@ namespace CyroNex
                 mOutputButton[i] = (Button)this.FindName(strName);
                 mOutputButton[i].Background = mBrNonSelected;
                 mOutputButton[i].Content = (i + 1).ToString();
+                mOutputButton[i].Click -= new RoutedEventHandler(OutputButton_Click);
                 mOutputButton[i].Click += new RoutedEventHandler(OutputButton_Click);
             }
 

@@ -161,6 +161,7 @@ namespace CyroNex
                 str = "ScalerOut_ChannelButton";
                 str += (i + 1).ToString();
                 mScalerOutChannelButton[i] = (Button)this.FindName(str);
+                mScalerOutChannelButton[i].Click -= ScalerOut_ChannelButtonClick;
                 mScalerOutChannelButton[i].Click += ScalerOut_ChannelButtonClick;
 
                 str = "ScalerOut_ChannelNumber";
@@ -177,6 +178,7 @@ namespace CyroNex
                 str = "OutputConfig_Button";
                 str += (i + 1).ToString();
                 mOutputConfigButton[i] = (Button)this.FindName(str);
+                mOutputConfigButton[i].Click -= OutputConfig_ButtonClick;
                 mOutputConfigButton[i].Click += OutputConfig_ButtonClick;
 
                 str = "OutputConfig_Number";
@@ -225,6 +227,7 @@ namespace CyroNex
                 str = "VolumeSlider";
                 str += (i + 1).ToString();
                 mVolumeSlider[i] = (Slider)this.FindName(str);
+                mVolumeSlider[i].ValueChanged -= VolumeSlider_ValueChanged;
                 mVolumeSlider[i].Value = 0;
                 mVolumeSlider[i].ValueChanged += VolumeSlider_ValueChanged;
 

@@ -774,6 +774,7 @@ namespace CyroNex
                     this.mMapButton[j, i].Content = strMapButton;
                     this.mMapButton[j, i].Background = mBrNonSelected;
 
+                    this.mMapButton[j, i].Click -= MapButton_Click;
                     this.mMapButton[j, i].Click += MapButton_Click;
                 }
             }

@@ -547,6 +547,7 @@ namespace CyroNex
                 mInputButton[i] = (Button)FindName(strButtonName);
                 mInputButton[i].Background = mBrNonSelected;
                 mInputButton[i].Content = (i + 1).ToString();
+                mInputButton[i].Click -= new RoutedEventHandler(InputButton_Click);
                 mInputButton[i].Click += new RoutedEventHandler(InputButton_Click);
 
                 //버튼 이름 생성
@@ -556,6 +557,7 @@ namespace CyroNex
                 mOutputButton[i] = (Button)FindName(strButtonName);
                 mOutputButton[i].Background = mBrNonSelected;
                 mOutputButton[i].Content = (i + 1).ToString();
+                mOutputButton[i].Click -= new RoutedEventHandler(OutputButton_Click);
                 mOutputButton[i].Click += new RoutedEventHandler(OutputButton_Click);
             }
             
@@ -566,6 +568,7 @@ namespace CyroNex
                 mParitybit = 0;
                 mStopbit = -1;
 
+                BaudrateCombo.Items.Clear();
                 BaudrateCombo.Items.Add("4800 bps");
                 BaudrateCombo.Items.Add("9600 bps");
                 BaudrateCombo.Items.Add("14400 bps");
@@ -575,6 +578,7 @@ namespace CyroNex
                 BaudrateCombo.Items.Add("76800 bps");
                 BaudrateCombo.Items.Add("115200 bps");
 
+                DataBitsCombo.Items.Clear();
                 DataBitsCombo.Items.Add("5 bit");
                 DataBitsCombo.Items.Add("6 bit");
                 DataBitsCombo.Items.Add("7 bit");
@@ -584,10 +588,12 @@ namespace CyroNex
                 //Fixed 8 bit
                 DataBitsCombo.IsEnabled = false;
 
+                StopBitsCombo.Items.Clear();
                 StopBitsCombo.Items.Add("1 bit");
                 StopBitsCombo.Items.Add("2 bit");
                 StopBitsCombo.SelectedItem = "2 bit";
 
+                ParityBitsCombo.Items.Clear();
                 ParityBitsCombo.Items.Add("None");
                 ParityBitsCombo.Items.Add("Even");
                 ParityBitsCombo.Items.Add("Odd");
