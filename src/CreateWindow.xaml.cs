@@ -711,7 +711,8 @@ namespace CyroNex
             int nRestLabel = 30 - mMaxPageMod_Edit;
             int nRestScanCnt = mMaxPageMod_Edit;
 
-            bool bissetallline = false;
+            bool bissetinputlabel = false;
+            bool bissetoutputlabel = false;
 
             if (mMaxPage_Edit == mCurAudioInputPage_Edit && 0 != mMaxPageMod_Edit)
             {
@@ -728,7 +729,7 @@ namespace CyroNex
                     mInputName_Edit[i].Text = mStrAudioInputNamesTemp[mCurAudioInputStartup_Edit + i];
                 }
 
-                bissetallline = true;
+                bissetinputlabel = true;
             }
 
             if (mMaxPage_Edit == mCurAudioOutputPage_Edit && 0 != mMaxPageMod_Edit)
@@ -746,26 +747,37 @@ namespace CyroNex
                     mOutputName_Edit[i].Text = mStrAudioOutputNamesTemp[mCurAudioOutputStartup_Edit + i];
                 }
 
-                bissetallline = true;
+                bissetoutputlabel = true;
             }
 
-            if (false == bissetallline)
+            if (false == bissetinputlabel)
             {
                 for (int i = 0; i < nRestLabel; i++)
                 {
                     mInputNumber_Edit[nRestScanCnt + i].Visibility = Visibility.Visible;
                     mInputName_Edit[nRestScanCnt + i].Visibility = Visibility.Visible;
-                    mOutputNumber_Edit[nRestScanCnt + i].Visibility = Visibility.Visible;
-                    mOutputName_Edit[nRestScanCnt + i].Visibility = Visibility.Visible;
                     mGridInput_Edit[nRestScanCnt + i].Visibility = Visibility.Visible;
-                    mGridOutput_Edit[nRestScanCnt + i].Visibility = Visibility.Visible;
                 }
 
                 for (int i = 0; i < 30; i++)
                 {
                     mInputNumber_Edit[i].Text = (i + 1 + mCurAudioInputStartup_Edit).ToString();
-                    mOutputNumber_Edit[i].Text = (i + 1 + mCurAudioOutputStartup_Edit).ToString();
                     mInputName_Edit[i].Text = mStrAudioInputNamesTemp[mCurAudioInputStartup_Edit + i];
+                }
+            }
+
+            if (false == bissetoutputlabel)
+            {
+                for (int i = 0; i < nRestLabel; i++)
+                {
+                    mOutputNumber_Edit[nRestScanCnt + i].Visibility = Visibility.Visible;
+                    mOutputName_Edit[nRestScanCnt + i].Visibility = Visibility.Visible;
+                    mGridOutput_Edit[nRestScanCnt + i].Visibility = Visibility.Visible;
+                }
+
+                for (int i = 0; i < 30; i++)
+                {
+                    mOutputNumber_Edit[i].Text = (i + 1 + mCurAudioOutputStartup_Edit).ToString();
                     mOutputName_Edit[i].Text = mStrAudioOutputNamesTemp[mCurAudioOutputStartup_Edit + i];
                 }
             }
@@ -923,12 +935,13 @@ namespace CyroNex
                 if (0 == this.mCurAvCheckLabelEdit)
                 {
                     this.mRadioVideo.IsChecked = true;
+                    SetVideoNameEditUibyPageChange_inEdit();
                 }
                 else
                 {
                     this.mRadioAudio.IsChecked = true;
+                    SetAudioNameEditUibyPageChange_inEdit();
                 }
-                SetVideoNameEditUibyPageChange_inEdit();
             }
         }
         

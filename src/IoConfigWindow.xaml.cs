@@ -1119,6 +1119,7 @@ namespace CyroNex
                         mVolumeGroupBox[i].Header = (i + 1 + mCurAudioVolumeStartup).ToString();
                         mbVolumeValueFlag[i] = true;
                         mVolumeSlider[i].Value = mMainWindow.mAudioMatrxVolumes[i + mCurAudioVolumeStartup];
+                        mbVolumeValueFlag[i] = false;
                         if ("0" == mVolumeText[i].Text)
                         {
                             mVolumeText[i].Text = "0.0 db";
@@ -1138,6 +1139,7 @@ namespace CyroNex
                     mVolumeGroupBox[i].Header = (i + 1 + mCurAudioVolumeStartup).ToString();
                     mbVolumeValueFlag[i] = true;
                     mVolumeSlider[i].Value = mMainWindow.mAudioMatrxVolumes[i + mCurAudioVolumeStartup];
+                    mbVolumeValueFlag[i] = false;
                     if ("0" == mVolumeText[i].Text)
                     {
                         mVolumeText[i].Text = "0.0 db";

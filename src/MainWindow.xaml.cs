@@ -375,7 +375,7 @@ namespace CyroNex
                     }
                 }
 
-                if (valid && (year != 0 || month != 0))
+                if (valid && (2000 != year || 0 != month))
                 {
                     DateTime start = new DateTime(year, month, 1);
                     DateTime expiry = start.AddMonths(1);
@@ -2385,6 +2385,7 @@ namespace CyroNex
                 RunOnUi(() =>
                 {
                     mCreateWindowControl.SetChannelStatusUi();
+                    mInfoWindowControl.SetVideoChannelUiByPageChange();
                 });
             }
             else if (strPacket.Contains(prefix + "IFST"))
@@ -2408,6 +2409,7 @@ namespace CyroNex
                 RunOnUi(() =>
                 {
                     mCreateWindowControl.SetChannelStatusUi();
+                    mInfoWindowControl.SetAudioChannelUiByPageChange();
                     if (1 == MainTab.SelectedIndex)
                     {
                         mPresetWindowControl.PresetCallResponse();

@@ -215,6 +215,7 @@ namespace CyroNex
                 }
 
                 mDeviceIP = DeviceIP.Text;
+                mTcpPort = int.Parse(DevicePort.Text);
 
                 if (2 == mConnctedType)
                 {

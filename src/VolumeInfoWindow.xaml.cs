@@ -39,7 +39,7 @@ namespace CyroNex
             OutputNameText.Text = sStr;
             mbValueFlag = true;
             VolumeSlider.Value = mMainWindow.mAudioMatrxVolumes[mOutputNumber - 1];
-
+            mbValueFlag = false;
         }
         public void ChangeVolumeByRespone()
         {
