@@ -1341,7 +1341,7 @@ namespace CyroNex
                 if (true == mApplyAudioFlag)
                 {
                     mMainWindow.SendAudioMappingApply();
-                    ResetApplyVideoStatusValue();
+                    ResetApplyAudioStatusValue();
                     ResetApplyChannelStatusUi();
                     mApplyAudioFlag = false;
                 }

@@ -440,21 +440,21 @@ namespace CyroNex
                 }
             }
 
-            if (0 != mInternalMaxPageMod)
+            if (0 != mInternalMaxPage)
             {
                 mCurInternalInputPage = 1;
                 mCurInternalInputStartup = 0;
                 SetInternalInputUiByPageChange();
             }
 
-            if (0 != mExternalOutputMaxPageMod)
+            if (0 != mExternalOutputMaxPage)
             {
                 mCurExternalOutputPage = 1;
                 mCurExternalOutputStartup = 0;
                 SetExternalOutputUiByPageChange();
             }
 
-            if (0 != mExternalInputMaxPageMod)
+            if (0 != mExternalInputMaxPage)
             {
                 mCurExternalInputPage = 1;
                 mCurExternalInputStartup = 0;

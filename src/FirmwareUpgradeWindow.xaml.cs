@@ -127,6 +127,13 @@ namespace CyroNex
                 //닫기버튼 활성화
                 CloseButton.IsEnabled = true;
             }
+            else if (null != e.Error)
+            {
+                StatusText.Text = "Firmware upgrade failed.";
+
+                //닫기버튼 활성화
+                CloseButton.IsEnabled = true;
+            }
             else
             {
                 StatusText.Text = "Firmware upgrade completed.";
@@ -210,7 +217,7 @@ namespace CyroNex
                     fStatusUnitSize = 98 / (float)nTotalKbSize;
 
                     //////진행율을 위한 초기화
-                    fStatusProgress = fStatusUnitSize;
+                    fStatusProgress = 0;
                     
                     /////커맨드 조합
                     string strCommand2 = "*999PROGRAM\"";

@@ -527,14 +527,14 @@ namespace CyroNex
                 }
             }
 
-            if (0 != mVideoMaxPageMod)
+            if (0 != mVideoMaxPage)
             {
                 mCurVideoPage = 1;
                 mCurVideoStartup = 0;
                 SetVideoChannelUiByPageChange();
             }
 
-            if (0 != mAudioMaxPageMod)
+            if (0 != mAudioMaxPage)
             {
                 mCurAudioPage = 1;
                 mCurAudioStartup = 0;
@@ -709,7 +709,7 @@ namespace CyroNex
                 }
             }
 
-            if (0 != mOutputMaxPageMod)
+            if (0 != mOutputMaxPage)
             {
                 mCurOutputPage = 1;
                 mCurOutputStartup = 0;
@@ -717,7 +717,7 @@ namespace CyroNex
             }
 
 
-            if (0 != mInputMaxPageMod)
+            if (0 != mInputMaxPage)
             {
                 mCurInputPage = 1;
                 mCurInputStartup = 0;

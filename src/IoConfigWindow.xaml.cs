@@ -810,7 +810,7 @@ namespace CyroNex
                     mScalerOutMaxPage++;
                 }
             }
-            if (0 != mScalerOutMaxPageMod)
+            if (0 != mScalerOutMaxPage)
             {
                 mCurScalerOutPage = 1;
                 mCurScalerOutStartup = 0;
@@ -959,7 +959,7 @@ namespace CyroNex
                     mOutputConfigMaxPage++;
                 }
             }
-            if (0 != mOutputConfigMaxPageMod)
+            if (0 != mOutputConfigMaxPage)
             {
                 mCurOutputConfigPage = 1;
                 mCurOutputConfigStartup = 0;
@@ -1092,7 +1092,7 @@ namespace CyroNex
                     mAudioVolumeMaxPage++;
                 }
             }
-            if (0 != mAudioVolumeMaxPageMod)
+            if (0 != mAudioVolumeMaxPage)
             {
                 mCurAudioVolumePage = 1;
                 mCurAudioVolumeStartup = 0;
@@ -1153,6 +1153,7 @@ namespace CyroNex
             int nIndex = nOutput - ((mCurAudioVolumePage - 1) * 30);
             mbVolumeValueFlag[nIndex - 1] = true;
             mVolumeSlider[nIndex - 1].Value = nValue;
+            mbVolumeValueFlag[nIndex - 1] = false;
         }
     }
 }

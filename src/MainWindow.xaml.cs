@@ -655,7 +655,7 @@ namespace CyroNex
         public void SendProductIDSet(string strProductID)
         {
             string command = "*999SID";
-            command += string.Format("{0:D2}", strProductID);
+            command += strProductID.PadLeft(2, '0');
             command += "!\r";
             SendDataToDevice(command);
         }
@@ -1328,6 +1328,7 @@ namespace CyroNex
             if (mRs232Open)
             {
                 mRs232Port.Close();
+                mRs232Open = false;
             }
             lock (mLockObject)
             {
@@ -1583,13 +1584,17 @@ namespace CyroNex
             mRs232Port.DataBits = mManagerSettingsControl.mDatabits;
             mRs232Port.StopBits = (StopBits)mManagerSettingsControl.mStopbit;
             mRs232Port.Parity = (Parity)mManagerSettingsControl.mParitybit;
+            mRs232Port.DataReceived -= new SerialDataReceivedEventHandler(Rs232DataReceivedCallBack);
             mRs232Port.DataReceived += new SerialDataReceivedEventHandler(Rs232DataReceivedCallBack);
             mRs232Open = true;
             try
             {
                 mRs232Port.Open();
-                mThreadDataProc = new Thread(new ThreadStart(Thread_RessponseDataProc));
-                mThreadDataProc.Start();
+                if (null == mThreadDataProc)
+                {
+                    mThreadDataProc = new Thread(new ThreadStart(Thread_RessponseDataProc));
+                    mThreadDataProc.Start();
+                }
             }
             catch (Exception)
             {
@@ -1614,13 +1619,17 @@ namespace CyroNex
             try
             {
                 mClientSocket.Connect(hostName, hostPort);
-                mThreadDataProc = new Thread(new ThreadStart(Thread_RessponseDataProc));
-                mThreadDataProc.Start();
+                if (null == mThreadDataProc)
+                {
+                    mThreadDataProc = new Thread(new ThreadStart(Thread_RessponseDataProc));
+                    mThreadDataProc.Start();
+                }
                 connected = true;
             }
             catch
             {
                 connected = false;
+                mClientSocket.Close();
             }
 
             if (connected)
@@ -1663,6 +1672,12 @@ namespace CyroNex
                 received = mClientSocket.EndReceive(ar);
             }
             catch
+            {
+                StopClientSocket();
+                return;
+            }
+
+            if (0 == received)
             {
                 StopClientSocket();
                 return;
@@ -2508,8 +2523,8 @@ namespace CyroNex
                 if (strPacket.Contains(prefix + "s?VNOALL"))
                 {
                     VideoOutputNamesPacketProc(strPacket.Substring(13));
+                    SendAllAudioInputNamesReq();
                 }
-                SendAllAudioInputNamesReq();
             }
             else if (105 == mPacketID)
             {
@@ -2532,26 +2547,26 @@ namespace CyroNex
                 if (strPacket.Contains(prefix + "s?V"))
                 {
                     VideoChannelsPacketProc(strPacket.Substring(7));
+                    SendAllAudioChannelReq();
                 }
-                SendAllAudioChannelReq();
             }
             else if (108 == mPacketID)
             {
                 if (strPacket.Contains(prefix + "s?A"))
                 {
                     AudioChannelsPacketProc(strPacket.Substring(7));
+                    mPacketID = 109;
+                    SendAllVideoPresetNameReq();
                 }
-                mPacketID = 109;
-                SendAllVideoPresetNameReq();
             }
             else if (109 == mPacketID)
             {
                 if (strPacket.Contains(prefix + "s?PNVALL"))
                 {
                     VideoPresetNamesPacketProc(strPacket.Substring(12));
+                    mPacketID = 110;
+                    SendAllAudioPresetNameReq();
                 }
-                mPacketID = 110;
-                SendAllAudioPresetNameReq();
             }
             else if (110 == mPacketID)
             {
@@ -2577,9 +2592,9 @@ namespace CyroNex
                     {
                         mEdidWindowConrol.SetInternalEdidListViewUi();
                     });
+                    mPacketID = 112;
+                    SendRs232SettingReq();
                 }
-                mPacketID = 112;
-                SendRs232SettingReq();
             }
             else if (strPacket.Contains(prefix + "s?PNVALL"))
             {

@@ -197,6 +197,18 @@ namespace CyroNex
                 MessageBox.Show("The IP address can not be set to an empty value.", "Alert");
                 return;
             }
+            if (true == ComportRadio.IsChecked
+                && null == ComPortCombo.SelectedItem)
+            {
+                MessageBox.Show("The COM port can not be set to an empty value.", "Alert");
+                return;
+            }
+            int nTcpPort;
+            if (!int.TryParse(DevicePort.Text, out nTcpPort))
+            {
+                MessageBox.Show("The port can not be set to an invalid value.", "Alert");
+                return;
+            }
 
             if (MessageBox.Show("Do you want to apply the changed settings ?", "Alert", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
@@ -215,7 +227,7 @@ namespace CyroNex
                 }
 
                 mDeviceIP = DeviceIP.Text;
-                mTcpPort = int.Parse(DevicePort.Text);
+                mTcpPort = nTcpPort;
 
                 if (2 == mConnctedType)
                 {

@@ -29,6 +29,7 @@ namespace CyroNex
                 _timeoutTimer = new System.Threading.Timer(OnTimerElapsed,
                     null, timeout, System.Threading.Timeout.Infinite);
                 MessageBox.Show(text, caption);
+                _timeoutTimer.Dispose();
             }
 
             public static void Show(string text, string caption, int timeout)

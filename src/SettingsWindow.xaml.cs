@@ -183,7 +183,15 @@ namespace CyroNex
 
             for (int i = 0; i < 6; i++)
             {
-                mac[i] = Convert.ToInt32(strMac[i], 16);
+                try
+                {
+                    mac[i] = Convert.ToInt32(strMac[i], 16);
+                }
+                catch (Exception)
+                {
+                    MessageBox.Show("Please check the MAC address.", "Alert");
+                    return;
+                }
 
                 strRealMac += String.Format("{0:D3}", mac[i]);
 
@@ -848,7 +856,7 @@ namespace CyroNex
             }
 
             //Output PageChage
-            if (0 != mOutputMaxPageMod)
+            if (0 != mOutputMaxPage)
             {
                 //Page 번호
                 mCurOutputPage = 1;
@@ -861,7 +869,7 @@ namespace CyroNex
             }
 
             //Input PageChage
-            if (0 != mInputMaxPageMod)
+            if (0 != mInputMaxPage)
             {
                 //Page 번호
                 mCurInputPage = 1;

@@ -45,6 +45,7 @@ namespace CyroNex
         {
             mbValueFlag = true;
             VolumeSlider.Value = mMainWindow.mAudioMatrxVolumes[mOutputNumber - 1];
+            mbValueFlag = false;
         }
         private void VolumeSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
