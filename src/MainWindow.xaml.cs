@@ -1677,12 +1677,6 @@ namespace CyroNex
                 return;
             }
 
-            if (0 == received)
-            {
-                StopClientSocket();
-                return;
-            }
-
             if (received > 0)
             {
                 byte[] data = new byte[received];
@@ -1693,6 +1687,11 @@ namespace CyroNex
                 {
                     mStrReadBuffer += text;
                 }
+            }
+            else
+            {
+                StopClientSocket();
+                return;
             }
 
             try
