@@ -1350,7 +1350,7 @@ namespace CyroNex
             if (true == mbSetAllMode)
             {
                 mbSetAllMode = false;
-                ChangeSetAllStatueUi();
+                ChangeSetAllStatusUi();
             }
         }
 
@@ -1390,7 +1390,7 @@ namespace CyroNex
                     mMainWindow.SendAudioMappingClearAll();
                 }
                 mbSetAllMode = false;
-                ChangeSetAllStatueUi();
+                ChangeSetAllStatusUi();
             }
             else
             {
@@ -1583,16 +1583,16 @@ namespace CyroNex
             if (true == mbSetAllMode)
             {
                 mbSetAllMode = false;
-                ChangeSetAllStatueUi();
+                ChangeSetAllStatusUi();
             }
             else
             {
                 mbSetAllMode = true;
-                ChangeSetAllStatueUi();
+                ChangeSetAllStatusUi();
             }
         }
 
-        public void ChangeSetAllStatueUi()
+        public void ChangeSetAllStatusUi()
         {
             if (true == mbSetAllMode)
             {
@@ -1629,7 +1629,7 @@ namespace CyroNex
             if (true == mbSetAllMode)
             {
                 mbSetAllMode = false;
-                ChangeSetAllStatueUi();
+                ChangeSetAllStatusUi();
             }
         }
 

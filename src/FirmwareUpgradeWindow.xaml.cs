@@ -91,9 +91,9 @@ namespace CyroNex
             mWorker.RunWorkerAsync();
         }
         //***************************************** 상태프로그래스 변경 함수 ******************************************//
-        public void SetStatusPrgress(int nPrecent)
+        public void SetStatusProgress(int nPercent)
         {
-            StatusProgress.Value = nPrecent;
+            StatusProgress.Value = nPercent;
         }
 
         //***************************************** 상태텍스트 변경 함수 ******************************************//
@@ -148,16 +148,16 @@ namespace CyroNex
         //***************************************** Worker Process Changed ******************************************//
         public void Worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            int precent = e.ProgressPercentage;
+            int percent = e.ProgressPercentage;
 
-            StatusProgress.Value = precent;
+            StatusProgress.Value = percent;
 
-            if (98 == precent)
+            if (98 == percent)
             {
                 StatusText.Text = "Finalizing firmware upgrade.";
             }
 
-            if (0 < precent && 98 > precent)
+            if (0 < percent && 98 > percent)
             {
                 StatusText.Text = "Firmware data is being transferred to the device.";
             }
@@ -292,7 +292,7 @@ namespace CyroNex
                     this.Dispatcher.BeginInvoke((Action)(() =>
                     {
                         //TCP
-                        if (1 == mMainWindow.mManagerSettingsControl.mConnctedType)
+                        if (1 == mMainWindow.mManagerSettingsControl.mConnectedType)
                         {
                             mMainWindow.mFirmUpConnFlag = true;
                             mMainWindow.InitSocketObject();

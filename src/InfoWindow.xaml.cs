@@ -73,7 +73,7 @@ namespace CyroNex
         public InfoWindow()
         {
             InitializeComponent();
-            InitContros();
+            InitControls();
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -260,7 +260,7 @@ namespace CyroNex
             mMainWindow.SendVideoChannelInfoReq(false, nIndex);
         }
 
-        public void InitContros()
+        public void InitControls()
         {
             mFanTrayStatus = 0;
             mPowerStatus1 = 0;
@@ -423,7 +423,7 @@ namespace CyroNex
             Wifi_Text.Text = strUI;
         }
 
-        public void SetVesrionUIByResponse()
+        public void SetVersionUIByResponse()
         {
             string strUI = ": ";
 

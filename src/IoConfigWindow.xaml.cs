@@ -309,7 +309,7 @@ namespace CyroNex
             mVolumeText[nIndex].Text = str;
             if (!mbVolumeValueFlag[nIndex])
             {
-                mMainWindow.SendAudioVoluemChange(nChannel, nValue);
+                mMainWindow.SendAudioVolumeChange(nChannel, nValue);
             }
             mbVolumeValueFlag[nIndex] = false;
         }
@@ -758,7 +758,7 @@ namespace CyroNex
             
         }
 
-        public void SetTimeingListViewUi()
+        public void SetTimingListViewUi()
         {
             if (0 < TimingListView.Items.Count)
             {
@@ -1118,7 +1118,7 @@ namespace CyroNex
                     {
                         mVolumeGroupBox[i].Header = (i + 1 + mCurAudioVolumeStartup).ToString();
                         mbVolumeValueFlag[i] = true;
-                        mVolumeSlider[i].Value = mMainWindow.mAudioMatrxVolumes[i + mCurAudioVolumeStartup];
+                        mVolumeSlider[i].Value = mMainWindow.mAudioMatrixVolumes[i + mCurAudioVolumeStartup];
                         mbVolumeValueFlag[i] = false;
                         if ("0" == mVolumeText[i].Text)
                         {
@@ -1138,7 +1138,7 @@ namespace CyroNex
                 {
                     mVolumeGroupBox[i].Header = (i + 1 + mCurAudioVolumeStartup).ToString();
                     mbVolumeValueFlag[i] = true;
-                    mVolumeSlider[i].Value = mMainWindow.mAudioMatrxVolumes[i + mCurAudioVolumeStartup];
+                    mVolumeSlider[i].Value = mMainWindow.mAudioMatrixVolumes[i + mCurAudioVolumeStartup];
                     mbVolumeValueFlag[i] = false;
                     if ("0" == mVolumeText[i].Text)
                     {
@@ -1148,7 +1148,7 @@ namespace CyroNex
             }
         }
 
-        public void ChangeVolumeByReseponse(int nOutput, int nValue)
+        public void ChangeVolumeByResponse(int nOutput, int nValue)
         {
             int nIndex = nOutput - ((mCurAudioVolumePage - 1) * 30);
             mbVolumeValueFlag[nIndex - 1] = true;

@@ -36,7 +36,7 @@ namespace CyroNex
         public string[] mStrAudioOutputNames;
         public int[] mVideoChannelStatus;
         public int[] mAudioChannelStatus;
-        public int[] mAudioMatrxVolumes;
+        public int[] mAudioMatrixVolumes;
         public int[] mOutputConfigHdmiAudioStatus;
         public int[] mOutputConfigHdmiModeStatus;
         public int[] mOutputConfigPowerSaveStatus;
@@ -84,7 +84,7 @@ namespace CyroNex
         public CreateWindow mCreateWindowControl = new CreateWindow();
         public ManagerSettings mManagerSettingsControl = new ManagerSettings();
         public PresetWindow mPresetWindowControl = new PresetWindow();
-        public EdidWindow mEdidWindowConrol = new EdidWindow();
+        public EdidWindow mEdidWindowControl = new EdidWindow();
         public SettingsWindow mSettingsWindowControl = new SettingsWindow();
         public InfoWindow mInfoWindowControl = new InfoWindow();
         public IoConfigWindow mIoConfigControl = new IoConfigWindow();
@@ -454,7 +454,7 @@ namespace CyroNex
 
             mCreateWindowControl.mMainWindow = this;
             mPresetWindowControl.mMainWindow = this;
-            mEdidWindowConrol.mMainWindow = this;
+            mEdidWindowControl.mMainWindow = this;
             mSettingsWindowControl.mMainWindow = this;
             mInfoWindowControl.mMainWindow = this;
             mIoConfigControl.mMainWindow = this;
@@ -546,7 +546,7 @@ namespace CyroNex
             mHashPW = int.Parse(authNode.Attributes["data2"].Value);
 
             XmlNode connectionNode = settingsNode.SelectSingleNode("connection");
-            mManagerSettingsControl.mConnctedType = int.Parse(connectionNode.Attributes["type"].Value);
+            mManagerSettingsControl.mConnectedType = int.Parse(connectionNode.Attributes["type"].Value);
 
             XmlNode tcpNode = connectionNode.SelectSingleNode("tcp");
             mManagerSettingsControl.mDeviceIP = tcpNode.Attributes["ip"].Value;
@@ -591,12 +591,12 @@ namespace CyroNex
         {
             mInputPortStatus = new int[mIO_Count];
             mOutputPortStatus = new int[mIO_Count];
-            mAudioMatrxVolumes = new int[mIO_Count];
+            mAudioMatrixVolumes = new int[mIO_Count];
             for (int port = 0; port < mIO_Count; port++)
             {
                 mInputPortStatus[port] = 0;
                 mOutputPortStatus[port] = 0;
-                mAudioMatrxVolumes[port] = 0;
+                mAudioMatrixVolumes[port] = 0;
             }
         }
 
@@ -955,7 +955,7 @@ namespace CyroNex
             SendDataToDevice("*999?AVALLIO!\r");
         }
 
-        public void SendAudioVoluemChange(int nOutput, int nVol)
+        public void SendAudioVolumeChange(int nOutput, int nVol)
         {
             SendDataToDevice("*999AVO" + string.Format("{0:D3}", nOutput) + "V" + string.Format("{0:D2}", nVol) + "!\r");
         }
@@ -970,7 +970,7 @@ namespace CyroNex
             string command = "*999ESL";
             for (int port = 0; port < mIO_Count; port++)
             {
-                if (1 == mEdidWindowConrol.mSelectedInternalInput[port])
+                if (1 == mEdidWindowControl.mSelectedInternalInput[port])
                 {
                     command += string.Format("{0:D3}", nInternalOutputNum);
                 }
@@ -986,9 +986,9 @@ namespace CyroNex
 
             RunOnUi(() =>
             {
-                mEdidWindowConrol.ResetInternalInputSelected();
-                mEdidWindowConrol.ResetSelectedInternalInputUi();
-                mEdidWindowConrol.SetInternalInputUiByPageChange();
+                mEdidWindowControl.ResetInternalInputSelected();
+                mEdidWindowControl.ResetSelectedInternalInputUi();
+                mEdidWindowControl.SetInternalInputUiByPageChange();
             });
         }
 
@@ -999,7 +999,7 @@ namespace CyroNex
             command += "I";
             for (int port = 0; port < mIO_Count; port++)
             {
-                if (1 == mEdidWindowConrol.mSelectedExternalInput[port])
+                if (1 == mEdidWindowControl.mSelectedExternalInput[port])
                 {
                     command += string.Format("{0:D3}", port + 1);
                     command += ",";
@@ -1011,11 +1011,11 @@ namespace CyroNex
 
             RunOnUi(() =>
             {
-                mEdidWindowConrol.ResetExternalInputSelected();
-                mEdidWindowConrol.ResetSelectedExternalInputUi();
-                mEdidWindowConrol.ResetSelectedExternalOutputUi();
-                mEdidWindowConrol.mSelectedExternalOutputNum = 0;
-                mEdidWindowConrol.SetExternalInputUiByPageChange();
+                mEdidWindowControl.ResetExternalInputSelected();
+                mEdidWindowControl.ResetSelectedExternalInputUi();
+                mEdidWindowControl.ResetSelectedExternalOutputUi();
+                mEdidWindowControl.mSelectedExternalOutputNum = 0;
+                mEdidWindowControl.SetExternalInputUiByPageChange();
             });
         }
 
@@ -1172,12 +1172,12 @@ namespace CyroNex
             });
         }
 
-        public void SendOutputScalerTimeinglistReq()
+        public void SendOutputScalerTimingListReq()
         {
             SendDataToDevice("*999?OSLIST!\r");
         }
 
-        public void SendOutputScalerTimeingSetReq()
+        public void SendOutputScalerTimingSetReq()
         {
             SendDataToDevice("*999?OSALLIO!\r");
         }
@@ -1301,10 +1301,10 @@ namespace CyroNex
                 mCreateWindowControl.InitControls();
                 mPresetWindowControl.InitControls();
                 mPresetWindowControl.SetPresetListviewUi();
-                mEdidWindowConrol.InitControls();
-                mEdidWindowConrol.ResetInternalEdidListViewUi();
+                mEdidWindowControl.InitControls();
+                mEdidWindowControl.ResetInternalEdidListViewUi();
                 mSettingsWindowControl.InitControls();
-                mInfoWindowControl.InitContros();
+                mInfoWindowControl.InitControls();
                 mInfoWindowControl.ResetVideoChannelStatusUi();
                 mInfoWindowControl.ResetAudioChannelStatusUi();
                 mIoConfigControl.InitControls();
@@ -1372,7 +1372,7 @@ namespace CyroNex
         public void SaveConfig()
         {
             XmlNode connectionNode = mManagerSettingXmlDoc.SelectSingleNode("settings").SelectSingleNode("connection");
-            connectionNode.Attributes["type"].Value = mManagerSettingsControl.mConnctedType.ToString();
+            connectionNode.Attributes["type"].Value = mManagerSettingsControl.mConnectedType.ToString();
 
             XmlNode tcpNode = connectionNode.SelectSingleNode("tcp");
             tcpNode.Attributes["ip"].Value = mManagerSettingsControl.mDeviceIP;
@@ -1401,7 +1401,7 @@ namespace CyroNex
         {
             AddMainTabItem("Create Window", mCreateWindowControl);
             AddMainTabItem("Preset Window", mPresetWindowControl);
-            AddMainTabItem("EDID Window", mEdidWindowConrol);
+            AddMainTabItem("EDID Window", mEdidWindowControl);
             AddMainTabItem("Settings Window", mSettingsWindowControl);
             AddMainTabItem("Info Window", mInfoWindowControl);
             AddMainTabItem("IoConfig Window", mIoConfigControl);
@@ -1473,20 +1473,20 @@ namespace CyroNex
 
         private void Thread_InitComm()
         {
-            if (1 == mManagerSettingsControl.mConnctedType)
+            if (1 == mManagerSettingsControl.mConnectedType)
             {
                 if (1 < mManagerSettingsControl.mDeviceIP.Length)
                 {
                     InitClientSocket(mManagerSettingsControl.mDeviceIP, (ushort)mManagerSettingsControl.mTcpPort);
                 }
             }
-            else if (2 == mManagerSettingsControl.mConnctedType)
+            else if (2 == mManagerSettingsControl.mConnectedType)
             {
                 InitRs232();
             }
 
             Thread.Sleep(500);
-            if (IsDeviceConncted())
+            if (IsDeviceConnected())
             {
                 SendVersionReq();
             }
@@ -1513,14 +1513,14 @@ namespace CyroNex
             mThreadInitComm.Start();
         }
 
-        public bool IsDeviceConncted()
+        public bool IsDeviceConnected()
         {
             return mConnect || mRs232Open;
         }
 
         public void SendDataToDevice(string strData)
         {
-            if (1 == mManagerSettingsControl.mConnctedType)
+            if (1 == mManagerSettingsControl.mConnectedType)
             {
                 if (mConnect)
                 {
@@ -1541,7 +1541,7 @@ namespace CyroNex
 
         public void SendByteToDevice(byte[] SendData)
         {
-            if (1 == mManagerSettingsControl.mConnctedType)
+            if (1 == mManagerSettingsControl.mConnectedType)
             {
                 if (mConnect)
                 {
@@ -1592,7 +1592,7 @@ namespace CyroNex
                 mRs232Port.Open();
                 if (null == mThreadDataProc)
                 {
-                    mThreadDataProc = new Thread(new ThreadStart(Thread_RessponseDataProc));
+                    mThreadDataProc = new Thread(new ThreadStart(Thread_ResponseDataProc));
                     mThreadDataProc.Start();
                 }
             }
@@ -1621,7 +1621,7 @@ namespace CyroNex
                 mClientSocket.Connect(hostName, hostPort);
                 if (null == mThreadDataProc)
                 {
-                    mThreadDataProc = new Thread(new ThreadStart(Thread_RessponseDataProc));
+                    mThreadDataProc = new Thread(new ThreadStart(Thread_ResponseDataProc));
                     mThreadDataProc.Start();
                 }
                 connected = true;
@@ -1722,7 +1722,7 @@ namespace CyroNex
             }
         }
 
-        private void Thread_RessponseDataProc()
+        private void Thread_ResponseDataProc()
         {
             while (!mbDataThreadFlag)
             {
@@ -2068,9 +2068,9 @@ namespace CyroNex
                 }
                 RunOnUi(() =>
                 {
-                    mIoConfigControl.SetTimeingListViewUi();
+                    mIoConfigControl.SetTimingListViewUi();
                 });
-                AdvanceSequence(119, SendOutputScalerTimeingSetReq);
+                AdvanceSequence(119, SendOutputScalerTimingSetReq);
             }
             else if (strPacket.Contains("s?SRA"))
             {
@@ -2148,7 +2148,7 @@ namespace CyroNex
                 {
                     mSettingsWindowControl.TouchLockUiByResponse();
                 });
-                AdvanceSequence(118, SendOutputScalerTimeinglistReq);
+                AdvanceSequence(118, SendOutputScalerTimingListReq);
             }
             else if (strPacket.Contains("Touch Lock off"))
             {
@@ -2157,7 +2157,7 @@ namespace CyroNex
                 {
                     mSettingsWindowControl.TouchLockUiByResponse();
                 });
-                AdvanceSequence(118, SendOutputScalerTimeinglistReq);
+                AdvanceSequence(118, SendOutputScalerTimingListReq);
             }
             else if (strPacket.Contains("sWSS"))
             {
@@ -2263,7 +2263,7 @@ namespace CyroNex
                 string strInfo = ValueAfter(strPacket, 8);
                 RunOnUi(() =>
                 {
-                    mEdidWindowConrol.SetSelectedExternalOutputInfoUiByReq(strInfo);
+                    mEdidWindowControl.SetSelectedExternalOutputInfoUiByReq(strInfo);
                 });
             }
             else if (strPacket.Contains(prefix + "ESST"))
@@ -2271,7 +2271,7 @@ namespace CyroNex
                 string strStatusPacket = strPacket.Substring(8);
                 RunOnUi(() =>
                 {
-                    string statusText = mEdidWindowConrol.mEdidStatusWindow.mEdidStatusText.Text;
+                    string statusText = mEdidWindowControl.mEdidStatusWindow.mEdidStatusText.Text;
                     if (statusText.Contains("Data Loading..."))
                     {
                         statusText = strStatusPacket;
@@ -2281,7 +2281,7 @@ namespace CyroNex
                         statusText += "\n";
                         statusText += strStatusPacket;
                     }
-                    mEdidWindowConrol.mEdidStatusWindow.mEdidStatusText.Text = statusText;
+                    mEdidWindowControl.mEdidStatusWindow.mEdidStatusText.Text = statusText;
                 });
             }
             else if (strPacket.Contains(prefix + "s?PCV"))
@@ -2297,13 +2297,13 @@ namespace CyroNex
                 int output;
                 int volume;
                 ParseNumberPair(strPacket.Substring(7), "O", "V", out output, out volume);
-                SetAt(mAudioMatrxVolumes, output - 1, volume);
+                SetAt(mAudioMatrixVolumes, output - 1, volume);
             }
             else if (strPacket.Contains(prefix + "s?AVO") && 20 < strPacket.Length)
             {
                 ParseNumberPairList(strPacket.Substring(8), "O", "V", (output, volume) =>
                 {
-                    SetAt(mAudioMatrxVolumes, output - 1, volume);
+                    SetAt(mAudioMatrixVolumes, output - 1, volume);
                     RunOnUi(() =>
                     {
                         mIoConfigControl.AudioVolumeUiByPageChange();
@@ -2457,9 +2457,9 @@ namespace CyroNex
                         mCreateWindowControl.SetUibyMaxPageChange();
                         mCreateWindowControl.SetUibyMaxPageChange_inEdit();
                         mPresetWindowControl.SetUibyMaxPageChange();
-                        mEdidWindowConrol.SetUibyMaxPageChange();
+                        mEdidWindowControl.SetUibyMaxPageChange();
                         mSettingsWindowControl.SetUibyMaxPageChange();
-                        mInfoWindowControl.SetVesrionUIByResponse();
+                        mInfoWindowControl.SetVersionUIByResponse();
                         mInfoWindowControl.SetUibyMaxPageChange();
                         mInfoWindowControl.SetIOUiByMaxPageChange();
                         mIoConfigControl.ScalerOutChannelUiByMaxPageChange();
@@ -2581,15 +2581,15 @@ namespace CyroNex
                 if (strPacket.Contains(prefix + "s?ELIST"))
                 {
                     string list = strPacket.Substring(12).Replace("\r!", "");
-                    mEdidWindowConrol.mInternalEdidList = list.Split('\r');
-                    for (int index = 0; index < mEdidWindowConrol.mInternalEdidList.Length; index++)
+                    mEdidWindowControl.mInternalEdidList = list.Split('\r');
+                    for (int index = 0; index < mEdidWindowControl.mInternalEdidList.Length; index++)
                     {
-                        string edid = mEdidWindowConrol.mInternalEdidList[index];
-                        mEdidWindowConrol.mInternalEdidList[index] = edid.Substring(edid.IndexOf(' ') + 1);
+                        string edid = mEdidWindowControl.mInternalEdidList[index];
+                        mEdidWindowControl.mInternalEdidList[index] = edid.Substring(edid.IndexOf(' ') + 1);
                     }
                     RunOnUi(() =>
                     {
-                        mEdidWindowConrol.SetInternalEdidListViewUi();
+                        mEdidWindowControl.SetInternalEdidListViewUi();
                     });
                     mPacketID = 112;
                     SendRs232SettingReq();
@@ -2868,7 +2868,7 @@ namespace CyroNex
             {
                 Thread.Sleep(10);
                 ticks++;
-                if (1 != mManagerSettingsControl.mConnctedType)
+                if (1 != mManagerSettingsControl.mConnectedType)
                 {
                     ticks = 0;
                 }

@@ -12,7 +12,7 @@ namespace CyroNex
     {
         MainWindow mMainWindow;
 
-        public int mConnctedType;
+        public int mConnectedType;
         public string mDeviceIP;
         public int mTcpPort;
         public int mComPort;
@@ -62,7 +62,7 @@ namespace CyroNex
             ParityBitsCombo.Items.Add("even");   
         }
 
-        public void SetUIByteConnectedType(int nType)
+        public void SetUIByConnectedType(int nType)
         {
             if (1 == nType)
             {
@@ -159,16 +159,16 @@ namespace CyroNex
                 ParityBitsCombo.SelectedItem = "none";
             }
 
-            if (0 == mConnctedType
-                || 1 == mConnctedType)
+            if (0 == mConnectedType
+                || 1 == mConnectedType)
             {
                 TcpRadio.IsChecked = true;
-                SetUIByteConnectedType(1);
+                SetUIByConnectedType(1);
             }
             else
             {
                 ComportRadio.IsChecked = true;
-                SetUIByteConnectedType(2);
+                SetUIByConnectedType(2);
             }
         }
 
@@ -176,11 +176,11 @@ namespace CyroNex
         {
             if (TcpRadio.IsChecked == true)
             {
-                SetUIByteConnectedType(1);
+                SetUIByConnectedType(1);
             }
             else
             {
-                SetUIByteConnectedType(2);
+                SetUIByConnectedType(2);
             }
         }
 
@@ -212,24 +212,24 @@ namespace CyroNex
 
             if (MessageBox.Show("Do you want to apply the changed settings ?", "Alert", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
-                if (0 == mConnctedType)
+                if (0 == mConnectedType)
                 {
-                    mConnctedType = 1;
+                    mConnectedType = 1;
                 }
 
                 if(true == TcpRadio.IsChecked)
                 {
-                    mConnctedType = 1;
+                    mConnectedType = 1;
                 }
                 else
                 {
-                    mConnctedType = 2;
+                    mConnectedType = 2;
                 }
 
                 mDeviceIP = DeviceIP.Text;
                 mTcpPort = nTcpPort;
 
-                if (2 == mConnctedType)
+                if (2 == mConnectedType)
                 {
                     string strComPortNumber = (string)ComPortCombo.SelectedItem;
                         strComPortNumber = strComPortNumber.Replace("COM", "");

@@ -38,13 +38,13 @@ namespace CyroNex
             sStr += mOutputNumber.ToString();
             OutputNameText.Text = sStr;
             mbValueFlag = true;
-            VolumeSlider.Value = mMainWindow.mAudioMatrxVolumes[mOutputNumber - 1];
+            VolumeSlider.Value = mMainWindow.mAudioMatrixVolumes[mOutputNumber - 1];
             mbValueFlag = false;
         }
-        public void ChangeVolumeByRespone()
+        public void ChangeVolumeByResponse()
         {
             mbValueFlag = true;
-            VolumeSlider.Value = mMainWindow.mAudioMatrxVolumes[mOutputNumber - 1];
+            VolumeSlider.Value = mMainWindow.mAudioMatrixVolumes[mOutputNumber - 1];
             mbValueFlag = false;
         }
         private void VolumeSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -75,7 +75,7 @@ namespace CyroNex
 
             if (false == mbValueFlag)
             {
-                mMainWindow.SendAudioVoluemChange(mOutputNumber, nRealVal);
+                mMainWindow.SendAudioVolumeChange(mOutputNumber, nRealVal);
             }
 
             mbValueFlag = false;
