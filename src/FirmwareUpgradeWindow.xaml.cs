@@ -220,20 +220,20 @@ namespace CyroNex
                     fStatusProgress = 0;
                     
                     /////커맨드 조합
-                    string strCommand2 = "*999PROGRAM\"";
-                    strCommand2 += FileName;
-                    strCommand2 += "\"";
+                    string strCommand = "*999PROGRAM\"";
+                    strCommand += FileName;
+                    strCommand += "\"";
 
-                    strCommand2 += "\"";
-                    strCommand2 += nTotalByteSize.ToString();
-                    strCommand2 += "\"";
+                    strCommand += "\"";
+                    strCommand += nTotalByteSize.ToString();
+                    strCommand += "\"";
 
-                    strCommand2 += "!\r";
+                    strCommand += "!\r";
 
                     //수신 플래그(펌웨어 업그레이드)
                     mStepFlag = 99;
 
-                    mMainWindow.SendDataToDevice(strCommand2);
+                    mMainWindow.SendDataToDevice(strCommand);
                 }
                 //******************************** 22단계 ********************************//
                 else if (22 == mStepFlag)

@@ -938,22 +938,22 @@ namespace CyroNex
             mCurOutputConfigPage = 1;
             mCurOutputConfigStartup = 1;
 
-            int nMaxScalerOut = mMainWindow.mIO_Count;
-            if (0 == nMaxScalerOut)
+            int nMaxOut = mMainWindow.mIO_Count;
+            if (0 == nMaxOut)
             {
                 mOutputConfigMaxPage = 0;
                 mOutputConfigMaxPageMod = 0;
             }
             else
             {
-                mSelectedOutputConfig = new int[nMaxScalerOut];
+                mSelectedOutputConfig = new int[nMaxOut];
                 ResetOutputConfigSelected();
 
-                mCurOutputConfigStatus = new int[nMaxScalerOut];
+                mCurOutputConfigStatus = new int[nMaxOut];
                 ResetCurOutputConfigStatus();
 
-                mOutputConfigMaxPage = nMaxScalerOut / 50;
-                mOutputConfigMaxPageMod = nMaxScalerOut % 50;
+                mOutputConfigMaxPage = nMaxOut / 50;
+                mOutputConfigMaxPageMod = nMaxOut % 50;
                 if (0 != mOutputConfigMaxPageMod)
                 {
                     mOutputConfigMaxPage++;
@@ -1077,16 +1077,16 @@ namespace CyroNex
             mCurAudioVolumePage = 1;
             mCurAudioVolumeStartup = 0;
 
-            int nMaxScalerOut = mMainWindow.mIO_Count;
-            if (0 == nMaxScalerOut)
+            int nMaxOut = mMainWindow.mIO_Count;
+            if (0 == nMaxOut)
             {
                 mAudioVolumeMaxPage = 0;
                 mAudioVolumeMaxPageMod = 0;
             }
             else
             {
-                mAudioVolumeMaxPage = nMaxScalerOut / 30;
-                mAudioVolumeMaxPageMod = nMaxScalerOut % 30;
+                mAudioVolumeMaxPage = nMaxOut / 30;
+                mAudioVolumeMaxPageMod = nMaxOut % 30;
                 if (0 != mAudioVolumeMaxPageMod)
                 {
                     mAudioVolumeMaxPage++;

@@ -85,7 +85,7 @@ namespace CyroNex
         public SolidColorBrush mBrBorderLineNone = null;
         public SolidColorBrush mBrBorderLineSelected = null;
 
-        public bool mbFirstFlag1 = true;
+        public bool mbFirstFlag = true;
 
         public int mMaxPage;
         public int mMaxPageMod;
@@ -115,9 +115,9 @@ namespace CyroNex
         {
             mMainWindow = Window.GetWindow(this) as MainWindow;
 
-            if (mbFirstFlag1)
+            if (mbFirstFlag)
             {
-                mbFirstFlag1 = false;
+                mbFirstFlag = false;
             }
         }    
 
