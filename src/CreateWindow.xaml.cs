@@ -570,7 +570,7 @@ namespace CyroNex
             }
             else
             {
-                mMaxPage_Edit = (int)(nIOChannel / 30); //Page 수
+                mMaxPage_Edit = nIOChannel / 30; //Page 수
                 mMaxPageMod_Edit = nIOChannel % 30;
                 if (0 != mMaxPageMod_Edit) //나머지가 발생되면 
                 {
@@ -603,8 +603,8 @@ namespace CyroNex
             }
             else
             {
-                mMaxPage = (int)(nIOChannel / 10);
-                mMaxPageMod = (int)(nIOChannel % 10);
+                mMaxPage = nIOChannel / 10;
+                mMaxPageMod = nIOChannel % 10;
                 if (0 != mMaxPageMod) //나머지가 발생되면
                 {
                     mMaxPage++;
@@ -814,8 +814,8 @@ namespace CyroNex
 
         public void SetVideoMapUiByPageChange()
         {
-            mCurVideoInputStartup = (int)(mCurVideoInputPage - 1) * 10;
-            mCurVideoOutputStartup = (int)(mCurVideoOutputPage - 1) * 10;
+            mCurVideoInputStartup = (mCurVideoInputPage - 1) * 10;
+            mCurVideoOutputStartup = (mCurVideoOutputPage - 1) * 10;
 
             if (mMaxPage == mCurVideoInputPage && 0 != mMaxPageMod)
             {
@@ -862,8 +862,8 @@ namespace CyroNex
 
         public void SetAudioMapUiByPageChange()
         {
-            mCurAudioInputStartup = (int)(mCurAudioInputPage - 1) * 10;
-            mCurAudioOutputStartup = (int)(mCurAudioOutputPage - 1) * 10;
+            mCurAudioInputStartup = (mCurAudioInputPage - 1) * 10;
+            mCurAudioOutputStartup = (mCurAudioOutputPage - 1) * 10;
 
             if (mMaxPage == mCurAudioInputPage && 0 != mMaxPageMod)
             {
