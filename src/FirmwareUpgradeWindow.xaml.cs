@@ -81,7 +81,6 @@ namespace CyroNex
             //Progress Bar 초기화
             StatusProgress.Value = 0;
 
-            mWorker = null;
             mWorker = new BackgroundWorker();
             mWorker.WorkerReportsProgress = true;
             mWorker.WorkerSupportsCancellation = true;
@@ -105,11 +104,7 @@ namespace CyroNex
         //***************************************** 바이트를 킬로바이트로 변환 함수 ******************************************// 
         public decimal ConvertByteToKByte(long bytes)
         {
-            decimal dblBytes = bytes;
-
-            dblBytes = dblBytes / 1024;
-
-            return dblBytes;
+            return bytes / 1024m;
         }
 
         #endregion
@@ -253,9 +248,7 @@ namespace CyroNex
                         byte[] byteData = srFirmwareReader.ReadBytes(1024);
 
                         //1024바이트로 초기화, 문자 255로
-                        byte[] remainArray = new byte[1024];
-
-                        remainArray = Enumerable.Repeat<byte>(0xFF, 1024).ToArray<byte>();
+                        byte[] remainArray = Enumerable.Repeat<byte>(0xFF, 1024).ToArray();
 
                         //앞에 데이터를 붙혀준다.
                         Array.Copy(byteData, remainArray, byteData.Length);

@@ -83,16 +83,13 @@ namespace CyroNex
 
         private void EventLogListView_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            int nIndex = 0;
-            EventLogListItem item = null;
-
-            nIndex = EventLogListView.SelectedItems.Count;
+            int nIndex = EventLogListView.SelectedItems.Count;
             if (0 == nIndex)
             {
                 return;
             }
 
-            item = (EventLogListItem)EventLogListView.SelectedItems[nIndex - 1];
+            EventLogListItem item = (EventLogListItem)EventLogListView.SelectedItems[nIndex - 1];
 
             EventLogDetailText.Text = item.EventLogDetail;
         }
@@ -216,9 +213,7 @@ namespace CyroNex
 
         private void InputButton_Click(object sender, RoutedEventArgs e)
         {
-            int nIndex = 0;
-
-            nIndex = int.Parse((sender as Button).Content.ToString().Replace(" ", ""));
+            int nIndex = int.Parse((sender as Button).Content.ToString().Replace(" ", ""));
 
             mMainWindow.SendVideoChannelInfoReq(true, nIndex);
         }
@@ -253,9 +248,7 @@ namespace CyroNex
 
         private void OutputButton_Click(object sender, RoutedEventArgs e)
         {
-            int nIndex = 0;
-
-            nIndex = int.Parse((sender as Button).Content.ToString().Replace(" ", ""));
+            int nIndex = int.Parse((sender as Button).Content.ToString().Replace(" ", ""));
 
             mMainWindow.SendVideoChannelInfoReq(false, nIndex);
         }
@@ -371,11 +364,9 @@ namespace CyroNex
 
             try
             {
-                int nIndex = 0;
                 EventLogListItem item = new EventLogListItem();
 
-                nIndex = mEventLogListitems.Count + 1;
-                item.Num = nIndex;
+                item.Num = mEventLogListitems.Count + 1;
                 item.DateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 item.EventLog = strLog.Replace("\r", "\\r");
                 item.EventLogDetail = strLog;
@@ -497,9 +488,7 @@ namespace CyroNex
             mCurAudioPage = 1;
             mCurAudioStartup = 1;
 
-            int nChannels = 0;
-
-            nChannels = mMainWindow.mIO_Count;
+            int nChannels = mMainWindow.mIO_Count;
 
             if (0 == nChannels)
             {
@@ -552,15 +541,12 @@ namespace CyroNex
 
         public void SetVideoChannelUiByPageChange()
         {
-            int nCount = 0;
-            int nMaxPageMod = 0;
-
             ResetVideoChannelStatusUi();
 
             mCurVideoStartup = (mCurVideoPage - 1) * 50;
 
-            nCount = 50 - mVideoMaxPageMod;
-            nMaxPageMod = mVideoMaxPageMod;
+            int nCount = 50 - mVideoMaxPageMod;
+            int nMaxPageMod = mVideoMaxPageMod;
             bool bPass = false;
 
 
@@ -615,15 +601,12 @@ namespace CyroNex
 
         public void SetAudioChannelUiByPageChange()
         {
-            int nCount = 0;
-            int nMaxPageMod = 0;
-
             ResetAudioChannelStatusUi();
 
             mCurAudioStartup = (mCurAudioPage - 1) * 50;
 
-            nCount = 50 - mAudioMaxPageMod;
-            nMaxPageMod = mAudioMaxPageMod;
+            int nCount = 50 - mAudioMaxPageMod;
+            int nMaxPageMod = mAudioMaxPageMod;
             bool bPass = false;
 
 
@@ -680,9 +663,7 @@ namespace CyroNex
             mCurOutputStartup = 1;
 
 
-            int nChannels = 0;
-
-            nChannels = mMainWindow.mIO_Count;
+            int nChannels = mMainWindow.mIO_Count;
 
             if (0 == nChannels)
             {
@@ -727,13 +708,10 @@ namespace CyroNex
 
         public void SetInputUiByPageChange()
         {
-            int nCount = 0;
-            int nMaxPageMod = 0;
-
             mCurInputStartup = (mCurInputPage - 1) * 100;
 
-            nCount = 100 - mInputMaxPageMod;
-            nMaxPageMod = mInputMaxPageMod;
+            int nCount = 100 - mInputMaxPageMod;
+            int nMaxPageMod = mInputMaxPageMod;
             bool bPass = false;
             
 
@@ -770,13 +748,10 @@ namespace CyroNex
 
         public void SetOutputUiByPageChange()
         {
-            int nCount = 0;
-            int nMaxPageMod = 0;
-
             mCurOutputStartup = (mCurOutputPage - 1) * 100;
 
-            nCount = 100 - mOutputMaxPageMod;
-            nMaxPageMod = mOutputMaxPageMod;
+            int nCount = 100 - mOutputMaxPageMod;
+            int nMaxPageMod = mOutputMaxPageMod;
             bool bPass = false;
 
 
@@ -813,10 +788,8 @@ namespace CyroNex
 
         public void SetInputPortStatusUiAt(int nInputIndex)
         {
-            Int32 nInputButtonIndex = 0;
-            Int32 nInputButtonCount = 0;
-            nInputButtonIndex = nInputIndex - (mCurInputPage - 1)*100;
-            nInputButtonCount = 100;
+            Int32 nInputButtonIndex = nInputIndex - (mCurInputPage - 1)*100;
+            Int32 nInputButtonCount = 100;
 
             if (mCurInputPage == mInputMaxPage && 0 != mInputMaxPageMod)
             {
@@ -845,10 +818,8 @@ namespace CyroNex
 
         public void SetOutputPortStatusUiAt(int nOutputIndex)
         {
-            Int32 nOutputButtonIndex = 0;
-            Int32 nOutputButtonCount = 0;
-            nOutputButtonIndex = nOutputIndex - (mCurOutputPage - 1)*100;
-            nOutputButtonCount = 100;
+            Int32 nOutputButtonIndex = nOutputIndex - (mCurOutputPage - 1)*100;
+            Int32 nOutputButtonCount = 100;
 
             if (mCurOutputPage == mOutputMaxPage && 0 != mOutputMaxPageMod)
             {

@@ -186,12 +186,7 @@ namespace CyroNex
 
         private void ApplyButton_Click(object sender, RoutedEventArgs e)
         {
-            bool isIpAddrInputCheck = false;
-            if (true == TcpRadio.IsChecked)
-            {
-                isIpAddrInputCheck = true;
-            }
-            if (isIpAddrInputCheck
+            if (true == TcpRadio.IsChecked
                 && 0 >= DeviceIP.Text.Length)
             {
                 MessageBox.Show("The IP address can not be set to an empty value.", "Alert");
@@ -235,16 +230,13 @@ namespace CyroNex
                         strComPortNumber = strComPortNumber.Replace("COM", "");
                     mComPort = int.Parse(strComPortNumber);
 
-                    string strConnectParam = "";
-                        strConnectParam = (string)BaudrateCombo.SelectedItem;
+                    string strConnectParam = (string)BaudrateCombo.SelectedItem;
                     mBaudrate = int.Parse(strConnectParam);
 
-                    strConnectParam = "";
                         strConnectParam = (string)DataBitsCombo.SelectedItem;
                         strConnectParam = strConnectParam.Replace("bit", "");
                     mDatabits = int.Parse(strConnectParam);
 
-                    strConnectParam = "";
                         strConnectParam = (string)StopBitsCombo.SelectedItem;
                     mStopbit = int.Parse(strConnectParam);
 

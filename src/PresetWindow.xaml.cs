@@ -126,9 +126,7 @@ namespace CyroNex
             SelectionChangedEventArgs e
             )
         {
-            int i = 0;
-
-            i = this.PresetListView.SelectedIndex;
+            int i = this.PresetListView.SelectedIndex;
             if (-1 != i)
             {
                 this.PresetNameTextBox.Text = 

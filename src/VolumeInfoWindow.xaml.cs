@@ -58,8 +58,6 @@ namespace CyroNex
 
             string dispString = fDispVal.ToString("F1");
             dispString += " dB";
-            if (-49.5 == fDispVal)
-                dispString = "MUTE";
 
             if (-49.5 == fDispVal)
             {
