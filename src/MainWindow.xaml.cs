@@ -19,7 +19,7 @@ namespace CyroNex
 {
     public partial class MainWindow : Window
     {
-        private const int PresetCount = 36;
+        public const int PresetCount = 36;
         private const string LicenseFileName = "Axis2.lef";
         private const string LicenseKeyText = "YOUR_LICENSE_KEY";
         private const string LicenseIvText = "YOUR_LICENSE_IV_";

@@ -10,7 +10,7 @@ namespace CyroNex
     /// </summary>
     public partial class PresetSaveWindow : Window
     {
-        public PresetNameItem[] mPresetNameItems = new PresetNameItem[36];
+        public PresetNameItem[] mPresetNameItems = new PresetNameItem[MainWindow.PresetCount];
         public MainWindow mMainWindow;
         public int mSelectedNum = 0;
         public string mSelectedName = null;
@@ -36,7 +36,7 @@ namespace CyroNex
                 PresetListView.Items.Clear();
             }
 
-            for (int nIndex = 0; nIndex < 36; nIndex++)
+            for (int nIndex = 0; nIndex < MainWindow.PresetCount; nIndex++)
             {
                 var item = new PresetNameItem();
                 item.Num = nIndex + 1;

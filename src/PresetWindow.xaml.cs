@@ -63,7 +63,7 @@ namespace CyroNex
         public TextBlock[] mOutputNumber = new TextBlock[10];
         public TextBlock[] mOutputName = new TextBlock[10];
 
-        public PresetNameItem[] mPresetNameItems = new PresetNameItem[36];
+        public PresetNameItem[] mPresetNameItems = new PresetNameItem[MainWindow.PresetCount];
 
         DateTime click_Started;
 
@@ -1126,7 +1126,7 @@ namespace CyroNex
                 this.PresetListView.Items.Clear();
             }
 
-            for (int i = 0; i < 36; i++)
+            for (int i = 0; i < MainWindow.PresetCount; i++)
             {
                 PresetNameItem item = new PresetNameItem();
 
@@ -1164,7 +1164,7 @@ namespace CyroNex
                     this.PresetListView.Items.Clear();
                 }
 
-                for (int i = 0; i < 36; i++)
+                for (int i = 0; i < MainWindow.PresetCount; i++)
                 {
                     PresetNameItem item = new PresetNameItem();
 
@@ -1191,7 +1191,7 @@ namespace CyroNex
                     this.PresetListView.Items.Clear();
                 }
 
-                for (int i = 0; i < 36; i++)
+                for (int i = 0; i < MainWindow.PresetCount; i++)
                 {
                     PresetNameItem item = new PresetNameItem();
 
