@@ -44,7 +44,7 @@ namespace CyroNex
         public int[] mSelectedOutputConfig;
         public int mSelectedOutputConfigCount;
 
-        enum FunctionGroup
+        public enum FunctionGroup
         {
             HdmiAudio = 0,
             HdmiMode,

@@ -1237,23 +1237,23 @@ namespace CyroNex
             string valueTag = "";
             switch (mIoConfigControl.mSelectedFunctionGroup)
             {
-                case 0:
+                case (int)IoConfigWindow.FunctionGroup.HdmiAudio:
                     command += "OA";
                     valueTag = "A";
                     break;
-                case 1:
+                case (int)IoConfigWindow.FunctionGroup.HdmiMode:
                     command += "OD";
                     valueTag = "D";
                     break;
-                case 2:
+                case (int)IoConfigWindow.FunctionGroup.PowerSave:
                     command += "OL";
                     valueTag = "D";
                     break;
-                case 3:
+                case (int)IoConfigWindow.FunctionGroup.VideoMute:
                     command += "OZ";
                     valueTag = "D";
                     break;
-                case 4:
+                case (int)IoConfigWindow.FunctionGroup.TestPattern:
                     command += "OT";
                     valueTag = "P";
                     break;
