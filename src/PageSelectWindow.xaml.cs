@@ -91,12 +91,12 @@ namespace CyroNex
                 item.Page = page;
 
                 string range = "";
-                int rangeUpperBound = page * 10;
-                int rangeLowerBound = rangeUpperBound - 9;
+                int rangeUpperBound = page * mCountPerPage;
+                int rangeLowerBound = rangeUpperBound - (mCountPerPage - 1);
                 if (page == mMaxPage)
                 {
                     rangeUpperBound = mMainWindow.mIO_Count;
-                    rangeLowerBound = rangeUpperBound - 9;
+                    rangeLowerBound = rangeUpperBound - (mCountPerPage - 1);
                 }
                 range += String.Format("{0:D}", rangeLowerBound);
                 range += " ~ ";
