@@ -71,8 +71,7 @@ namespace CyroNex
             int selIndex = InternalEdidListView.SelectedIndex;
             if (-1 != selIndex)
             {
-                if (mSelectedInternalOutputNum == (selIndex + 1)) ;
-                else
+                if (mSelectedInternalOutputNum != (selIndex + 1))
                 {
                     mSelectedInternalOutputNum = selIndex + 1;
                     ResetInternalInputSelected();
